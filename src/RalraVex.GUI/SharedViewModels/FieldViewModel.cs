@@ -1,6 +1,5 @@
 using RalraVex.Entities;
 using CommunityToolkit.Mvvm.ComponentModel;
-using Syncfusion.Windows.Tools.Controls;
 
 namespace RalraVex.GUI.SharedViewModels;
 

@@ -1,7 +1,6 @@
 using RalraVex.GUI.SharedViewModels;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Syncfusion.Licensing;
 using System.Collections.Generic;
 using System.Windows;
 

@@ -12,7 +12,7 @@ namespace RalraVex.GUI.SharedViewModels;
 /// and subfolder additions are copied to Model. Subfolder removals are copied only by
 /// RemoveNonExistingSubFolders.
 /// </summary>
-public class FolderViewModel : ObservableObject
+public class FolderViewModel : CommunityToolkit.Mvvm.ComponentModel.ObservableObject
 {
     private readonly ObservableCollection<BlockViewModel> _allBlocks;
     public Folder Model { get; }

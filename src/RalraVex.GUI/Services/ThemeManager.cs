@@ -1,6 +1,6 @@
-using RalraVex.GUI.Shared.Properties;
-
 namespace RalraVex.GUI.Services;
+
+using RalraVex.GUI.Shared.Properties;
 
 public static class ThemeManager
 {

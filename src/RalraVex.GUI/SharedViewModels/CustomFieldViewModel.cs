@@ -8,6 +8,20 @@ public class CustomFieldViewModel(CustomField model, FieldViewModel tag) : Obser
   public readonly CustomField Model = model;
 
   public FieldViewModel Tag { get; set; } = tag;
+
+  /// <summary>
+  /// The tag's name. A new name gives the field a new tag of that name.
+  /// </summary>
+  public string Name
+  {
+    get => Tag?.Name;
+    set
+    {
+      Tag = new FieldViewModel(new Field(value));
+      OnPropertyChanged();
+    }
+  }
+
   public string Value
   {
     get => Model.Value;

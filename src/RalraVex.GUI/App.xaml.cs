@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace RalraVex.GUI;
+
+public partial class App : Application
+{
+}
