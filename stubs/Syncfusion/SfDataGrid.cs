@@ -2,7 +2,6 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 
 namespace Syncfusion.UI.Xaml.Grid
 {
@@ -38,13 +37,6 @@ namespace Syncfusion.UI.Xaml.Grid
         public IEditableCollectionView View => Items;
 
         public GridSelectionController SelectionController { get; }
-
-        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
-        {
-            base.PrepareContainerForItemOverride(element, item);
-            // The add row holds no item until editing starts, so its cells bind to nothing.
-            if (item == CollectionView.NewItemPlaceholder) ((FrameworkElement)element).DataContext = null;
-        }
     }
 
     public class GridSelectionController(SfDataGrid grid)
