@@ -107,7 +107,7 @@ public class BlockLibraryViewModelTests
         block.CustomFields[0].Name = "Depth";
         library.Serialize(Path.Combine(tree.Path, "library.json"));
 
-        Assert.Equal(["Depth", "Width"], block.AvailableCustomFields.Select(f => f.Name).Order());
+        Assert.Equal(["Depth", "Width"], library.CustomFields.Select(f => f.Name).Order());
         Assert.Equal("Depth", library.Model.Blocks[0].CustomFields[0].Tag.Name);
     }
 
