@@ -9,7 +9,7 @@ public class Block
     public string RelativePath { get; set; }
     public DateTime? LastModifiedDate { get; set; }
     public string Label { get; set; }
-    // Each starts with an empty name, as the view models only rename the existing objects.
+    // Each starts with an empty name.
     public Field Category { get; set; } = new(string.Empty);
     public Field SubCategory1 { get; set; } = new(string.Empty);
     public Field SubCategory2 { get; set; } = new(string.Empty);

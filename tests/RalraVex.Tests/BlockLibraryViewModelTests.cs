@@ -47,6 +47,7 @@ public class BlockLibraryViewModelTests
         var library = NewLibrary(tree.Path);
         var block = WithCustomField(library.Blocks[0], "Width");
         block.Label = "Front door";
+        block.Model.Category = null;
         block.Category = "Doors";
         block.CustomFields[0].Value = "900";
         var file = Path.Combine(tree.Path, "library.json");

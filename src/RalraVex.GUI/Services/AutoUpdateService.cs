@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Windows;
 using RalraVex.GUI.Shared;
 
 namespace RalraVex.GUI.Services;
@@ -9,7 +10,7 @@ public static class AutoUpdateService
 {
     /// <summary>
     /// Returns true only in check mode when the updater exits with a non-zero code. Any exception
-    /// gives false.
+    /// gives false, and is shown to the user when showErrors is set.
     /// </summary>
     public static bool RunUpdater(bool checkOnly, bool showErrors = false)
     {
@@ -18,7 +19,7 @@ public static class AutoUpdateService
             // Goes one folder above the assembly's folder. For …\App\bin\x.dll it gives …\App.
             string? appDir = Directory.GetParent(Assembly.GetExecutingAssembly().Location)?.Parent?.FullName;
             if (BlockBrowser.Active.IsAutoCADPlugin) appDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Autodesk\\ApplicationPlugins\\TordeRen.bundle");
-            Process process = new();
+            using Process process = new();
             process.StartInfo.FileName = appDir + "\\updater.exe";
             process.StartInfo.Arguments = checkOnly ? "/justcheck" : "/checknow";
             
@@ -32,9 +33,9 @@ public static class AutoUpdateService
                 return process.ExitCode != 0;
             }
         }
-        catch (Exception _)
+        catch (Exception ex)
         {
-            // ignored
+            if (showErrors) MessageBox.Show(ex.Message, "Update Failed", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         return false;

@@ -121,9 +121,9 @@ namespace RalraVex.GUI.SharedViewModels
                 // An unknown name is appended to the shared available list, so it is offered to
                 // every block using that list. Null or empty gives a null selection.
                 CategoryVal = AppendAvailableField(AvailableCategories, value);
-                // Only renames an existing category object in place. When the model has none,
-                // nothing is created and the name lives only in the view model.
-                if (Model.Category != null) Model.Category.Name = value;
+                // Renames the model's category object in place, or gives the model one when it
+                // has none.
+                if (Model.Category != null) Model.Category.Name = value; else Model.Category = new Field(value);
                 OnPropertyChanged();
             }
         }
@@ -135,7 +135,7 @@ namespace RalraVex.GUI.SharedViewModels
             set
             {
                 SubCategory1Val = AppendAvailableField(AvailableSubCategories1, value);
-                if (Model.SubCategory1 != null) Model.SubCategory1.Name = value;
+                if (Model.SubCategory1 != null) Model.SubCategory1.Name = value; else Model.SubCategory1 = new Field(value);
                 OnPropertyChanged();
             }
         }
@@ -147,7 +147,7 @@ namespace RalraVex.GUI.SharedViewModels
             set
             {
                 SubCategory2Val = AppendAvailableField(AvailableSubCategories2, value);
-                if (Model.SubCategory2 != null) Model.SubCategory2.Name = value;
+                if (Model.SubCategory2 != null) Model.SubCategory2.Name = value; else Model.SubCategory2 = new Field(value);
                 OnPropertyChanged();
             }
         }
@@ -208,9 +208,9 @@ namespace RalraVex.GUI.SharedViewModels
             }
             catch (Exception ex)
             {
-                // Insertion failures are only written to the console, and the user sees no
-                // message.
                 Console.WriteLine(ex);
+                MessageBox.Show($"Can't insert file '{FullPath}': {ex.Message}",
+                    "Insert Failed", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

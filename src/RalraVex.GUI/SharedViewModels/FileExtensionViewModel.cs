@@ -86,14 +86,14 @@ namespace RalraVex.GUI.SharedViewModels
 
         public static bool operator == ( FileExtensionViewModel left, FileExtensionViewModel right )
         {
-            // Compares Value with object.Equals, so case matters here and two null operands are
-            // equal.
-            return Equals(left?.Value, right?.Value);
+            // Goes through the Equals override, so case is ignored here too, and two null operands
+            // are equal.
+            return object.Equals(left, right);
         }
 
         public static bool operator != ( FileExtensionViewModel left, FileExtensionViewModel right )
         {
-            return !Equals(left?.Value, right?.Value);
+            return !object.Equals(left, right);
         }
     }
 }
