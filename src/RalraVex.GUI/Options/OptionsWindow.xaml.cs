@@ -41,10 +41,9 @@ public partial class OptionsWindow : Window
     /// </summary>
     private void OptionsWindow_OnLoaded(object sender, RoutedEventArgs e)
     {
-        var interopHelper = new WindowInteropHelper(this);
-        var windowhandle = interopHelper.Handle;
+        var windowHandle = new WindowInteropHelper(this).Handle;
         // Clearing WS_SYSMENU removes the title-bar system menu and close button, leaving the Ok
         // command as the way to close.
-        SetWindowLong(windowhandle, GWL_STYLE, GetWindowLong(windowhandle, GWL_STYLE) & ~WS_SYSMENU);
+        SetWindowLong(windowHandle, GWL_STYLE, GetWindowLong(windowHandle, GWL_STYLE) & ~WS_SYSMENU);
     }
 }

@@ -272,7 +272,7 @@ namespace RalraVex.GUI.SharedViewModels
             return null;
         }
 
-        public ValueTuple<List<BlockViewModel>, List<BlockViewModel>> Rescan()
+        public (List<BlockViewModel>, List<BlockViewModel>) Rescan()
         {
             // Missing blocks come back as models, but the view models that already exist for them
             // are returned instead, so callers can act on the objects already on screen.
